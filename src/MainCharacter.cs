@@ -809,7 +809,7 @@ public class MainCharacter : MonoBehaviour {
 					// A far log coming from +z that is moving toward the hero counts as water. The
 					// death jump is aimed at where the log's speed would carry it.
 					if(speedZ < 0){
-						end.Set(start.x + xDir, 1f, start.z + speedZ * TimeOfJumping * deltaTimeCoeff);						
+						end.Set(start.x + xDir, 1f, start.z + speedZ * TimeOfJumping);						
 						waterInFront = true;
 						Debug.Log("слева направо");
 					}else{						
@@ -823,7 +823,7 @@ public class MainCharacter : MonoBehaviour {
 				speedZ = hit.transform.gameObject.GetComponent<WaterEnemies>().speed.z * deltaTimeCoeff;
 				
 					if(speedZ > 0){
-						end.Set(start.x + xDir, 1f, start.z + speedZ * TimeOfJumping * deltaTimeCoeff);						
+						end.Set(start.x + xDir, 1f, start.z + speedZ * TimeOfJumping);						
 						waterInFront = true;
 						Debug.Log("справа налево");
 					}else{						

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Flask : MonoBehaviour
+{
+	public void CollectedByPlayer()
+	{
+		gameObject.SetActive(false);
+	}
+}

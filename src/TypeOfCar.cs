@@ -1,0 +1,5 @@
+public enum TypeOfCar
+{
+	Car,
+	LongCar
+}
