@@ -11,8 +11,7 @@ namespace UnityEngine
 	public static class Engine
 	{
 		internal static readonly List<GameObject> objects = new List<GameObject>();
-		internal static bool loaded;
-		/// <summary>Seconds since Load.</summary>
+		/// <summary>Seconds since the launch.</summary>
 		internal static double now;
 
 		class Routine
@@ -30,7 +29,6 @@ namespace UnityEngine
 			objects.Clear();
 			routines.Clear();
 			DG.Tweening.DOTween.tweens.Clear();
-			loaded = false;
 			now = 0;
 			Input.touches = new Touch[0];
 			AudioListener.volume = 1;
@@ -60,7 +58,6 @@ namespace UnityEngine
 
 		public static void Load()
 		{
-			loaded = true;
 			foreach (var component in objects.SelectMany(o => o.components).ToList())
 				Send(component, "Awake");
 		}

@@ -2,7 +2,6 @@
 // only the members that the game's scripts call. Unity itself cannot run here; Engine.cs does its part.
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -48,8 +47,6 @@ namespace UnityEngine
 			var component = new T();
 			component.gameObject = this;
 			components.Add(component);
-			if (Engine.loaded)
-				Engine.Send(component, "Awake");
 			return component;
 		}
 	}
@@ -134,7 +131,6 @@ namespace UnityEngine
 		public static Vector3 operator *(float k, Vector3 a) { return a * k; }
 		/// <summary>Exactly b when t is 1, so a tween ends on its target.</summary>
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return a * (1 - t) + b * t; }
-		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:0.00}, {1:0.00}, {2:0.00})", x, y, z); }
 	}
 
 	/// <summary>Holds only Euler angles.</summary>
@@ -146,7 +142,6 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
-		public const float PI = (float)System.Math.PI;
 		public static float Abs(float f) { return System.Math.Abs(f); }
 		public static int RoundToInt(float f) { return (int)System.Math.Round(f); }
 		public static float Min(params float[] values) { return values.Min(); }
@@ -283,13 +278,12 @@ namespace UnityEngine
 
 	public class AudioClip : Object { }
 
-	/// <summary>There is no sound device here: Play only marks the source as playing.</summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public float volume = 1, pitch = 1;
-		public bool isPlaying;
-		public void Play() { isPlaying = true; }
+		/// <summary>There is no sound device here.</summary>
+		public void Play() { }
 	}
 
 	public static class AudioListener
