@@ -200,7 +200,7 @@ public class Scene
 			case "left": Swipe(from, new Vector2(from.x - 300, from.y)); break;
 			case "right": Swipe(from, new Vector2(from.x + 300, from.y)); break;
 			case "back": Swipe(from, new Vector2(from.x, from.y - 300)); break;
-			case "wait": Engine.Run(float.Parse(parts[1], CultureInfo.InvariantCulture)); break;
+			case "wait" when parts.Length == 2 && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds): Engine.Run(seconds); break;
 			default:
 				// A button that the game hides (a locked hero's play button, say) cannot be pressed.
 				var button = parts[0] switch
