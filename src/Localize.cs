@@ -48,6 +48,7 @@ public class Localize : MonoBehaviour
         CH_Title.text = LanguageManager.Instance.GetTextValue ("bChangeHero");
         CH_pay.text = LanguageManager.Instance.GetTextValue ("bBuyCharacter");
         pause_energy.text = LanguageManager.Instance.GetTextValue("tEnergy");
+        pause_share.text = LanguageManager.Instance.GetTextValue("bShare");
         pause_rate.text = LanguageManager.Instance.GetTextValue("bRateGame");
         pause_continue.text = LanguageManager.Instance.GetTextValue("bContinue");
         pause_sounds.text = LanguageManager.Instance.GetTextValue("sounds");

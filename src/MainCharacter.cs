@@ -718,14 +718,14 @@ public class MainCharacter : MonoBehaviour {
 				// A car in the target lane is dodged if, after the jump time, it will have moved
 				// past the landing spot with a 0.15 margin. For example, with end.z = 3, the car
 				// must be predicted beyond 3.15 for a +z jump.
-				if(zDir > 0 && tempoCar.speed.z * TimeOfJumping > 0){
+				if(zDir > 0 && tempoCar.speed.z * TimeOfJumping * deltaTimeCoeff > 0){
 					if(end.z + 0.15f < tempoCar.transform.position.z + tempoCar.speed.z * TimeOfJumping * deltaTimeCoeff){
 					isMoving = true;
 					StartCoroutine(PlayerJumpsToCell(xDir, zDir));
 					return;
 					}
 				}
-				if(zDir < 0 && tempoCar.speed.z * TimeOfJumping < 0){
+				if(zDir < 0 && tempoCar.speed.z * TimeOfJumping * deltaTimeCoeff < 0){
 					if(end.z - 0.15f > tempoCar.transform.position.z + tempoCar.speed.z * TimeOfJumping * deltaTimeCoeff){
 					isMoving = true;
 					StartCoroutine(PlayerJumpsToCell(xDir, zDir));
