@@ -229,8 +229,9 @@ namespace UnityEngine
 
 		internal bool Overlaps(BoxCollider other)
 		{
+			Vector3 min = Min, max = Max, otherMin = other.Min, otherMax = other.Max;
 			for (int i = 0; i < 3; i++)
-				if (Min[i] >= other.Max[i] || other.Min[i] >= Max[i])
+				if (min[i] >= otherMax[i] || otherMin[i] >= max[i])
 					return false;
 			return true;
 		}
@@ -238,17 +239,18 @@ namespace UnityEngine
 		/// <summary>Where along the segment (0..1) it enters this box, or 2 when it misses or starts inside.</summary>
 		internal float Entry(Vector3 a, Vector3 b)
 		{
+			Vector3 min = Min, max = Max;
 			float enter = float.NegativeInfinity, leave = float.PositiveInfinity;
 			for (int i = 0; i < 3; i++)
 			{
 				float d = b[i] - a[i];
 				if (d == 0)
 				{
-					if (a[i] <= Min[i] || a[i] >= Max[i])
+					if (a[i] <= min[i] || a[i] >= max[i])
 						return 2;
 					continue;
 				}
-				float t1 = (Min[i] - a[i]) / d, t2 = (Max[i] - a[i]) / d;
+				float t1 = (min[i] - a[i]) / d, t2 = (max[i] - a[i]) / d;
 				enter = System.Math.Max(enter, System.Math.Min(t1, t2));
 				leave = System.Math.Min(leave, System.Math.Max(t1, t2));
 			}
