@@ -305,9 +305,6 @@ public class MainCharacter : MonoBehaviour {
 		// start straight away. A sequence is not meant to be reused between frames.
 		mySeq = DOTween.Sequence();
 
-		var screenWidth = Screen.width;
-		var screenHeight = Screen.height;		
-
 		// Only the first touch counts. Began crouches the hero. Ended turns the drag into a
 		// direction, and Canceled drops it.
 		if (Input.touchCount > 0) {
@@ -575,7 +572,7 @@ public class MainCharacter : MonoBehaviour {
 	}
 	
 	private bool IsHeroOpenedInGame(){
-		var isItOpenedOrNot = floorManager.gameControl.playerData.massivOfAvaliableHeroes1000[GameEventManager.heroesAndIndexes[listOfDouplicateCharacters[duplicateGlobalIndexOfHero].name]] == 0 ? false : true;
+		var isItOpenedOrNot = floorManager.gameControl.playerData.massivOfAvaliableHeroes1000[GameEventManager.heroesAndIndexes[listOfDouplicateCharacters[duplicateGlobalIndexOfHero].name]] != 0;
 		if(isItOpenedOrNot){
 			restartButtonInChanging.SetActive(true);
 			lockedHeroImage.SetActive(false);
@@ -760,7 +757,7 @@ public class MainCharacter : MonoBehaviour {
 			// For a forward jump, the lane is scanned sideways far enough to meet a log that
 			// reaches the spot during the jump. For example, with max log speed 2, jump time 0.2
 			// and coefficient 1, checks = 0.5 + 0.4 = 0.9.
-			float checks = 0.5f + WaterEnemies.maximumSpeedOfWaterEnemy * TimeOfJumping * (deltaTimeCoeff > 0 ? deltaTimeCoeff : -deltaTimeCoeff);
+			float checks = 0.5f + WaterEnemies.maximumSpeedOfWaterEnemy * TimeOfJumping * Mathf.Abs(deltaTimeCoeff);
 			end.Set(start.x + xDir, heightToCheck, start.z + checks);
 			thereIsBrevno = Physics.Linecast (start, end, out hit, brevno);
 			if(thereIsBrevno){
@@ -935,15 +932,14 @@ public class MainCharacter : MonoBehaviour {
 	float GivePositionOnBrevno(int dlina, float whereToJump, float positionBrevnoZ){
 			float[] temp;
 			float min;
-			float min2;
 			if(dlina == 3){
 			temp = new float[2]{Mathf.Abs(positionBrevnoZ + 0.5f - whereToJump),Mathf.Abs(positionBrevnoZ - 0.5f - whereToJump)};
 			min = Mathf.Min(temp);
-			return min2 = min == temp[0] ? positionBrevnoZ + 0.5f : positionBrevnoZ - 0.5f;
+			return min == temp[0] ? positionBrevnoZ + 0.5f : positionBrevnoZ - 0.5f;
 			}else{
 			temp = new float[3]{Mathf.Abs(positionBrevnoZ + 1f - whereToJump),Mathf.Abs(positionBrevnoZ - 1f - whereToJump),Mathf.Abs(positionBrevnoZ - whereToJump)};
 			min = Mathf.Min(temp);
-			return min2 = min == temp[0] ? positionBrevnoZ + 1f : min == temp[1] ? positionBrevnoZ - 1f : positionBrevnoZ;
+			return min == temp[0] ? positionBrevnoZ + 1f : min == temp[1] ? positionBrevnoZ - 1f : positionBrevnoZ;
 			}
 	}
 
