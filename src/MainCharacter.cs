@@ -756,9 +756,9 @@ public class MainCharacter : MonoBehaviour {
 		if(!thereIsBrevno && zDir == 0){
 			// For a forward jump, the lane is scanned sideways far enough to meet a log that
 			// reaches the spot during the jump. For example, with max log speed 2, jump time 0.2
-			// and coefficient 1, checks = 0.5 + 0.4 = 0.9.
-			float checks = 0.5f + WaterEnemies.maximumSpeedOfWaterEnemy * TimeOfJumping * Mathf.Abs(deltaTimeCoeff);
-			end.Set(start.x + xDir, heightToCheck, start.z + checks);
+			// and coefficient 1, searchDistance = 0.5 + 0.4 = 0.9.
+			float searchDistance = 0.5f + WaterEnemies.maximumSpeedOfWaterEnemy * TimeOfJumping * Mathf.Abs(deltaTimeCoeff);
+			end.Set(start.x + xDir, heightToCheck, start.z + searchDistance);
 			thereIsBrevno = Physics.Linecast (start, end, out hit, brevno);
 			if(thereIsBrevno){
 				// A log found on the +z side is taken only if it is moving toward the hero (-z
@@ -769,7 +769,7 @@ public class MainCharacter : MonoBehaviour {
 				{thereIsBrevno = false;}
 			}
 			if(!thereIsBrevno){
-				end.Set(start.x + xDir, heightToCheck, start.z - checks);
+				end.Set(start.x + xDir, heightToCheck, start.z - searchDistance);
 				thereIsBrevno = Physics.Linecast (start, end, out hit, brevno);
 				if(thereIsBrevno){
 					if(hit.transform.gameObject.GetComponent<WaterEnemies>().speed.z * deltaTimeCoeff > 0){
@@ -782,10 +782,10 @@ public class MainCharacter : MonoBehaviour {
 			// A log within twice the range but drifting away does not carry the hero. It only
 			// decides whether the landing point is in water, below.
 			if(!thereIsBrevno){
-				end.Set(start.x + xDir, heightToCheck, start.z + 2f*checks);
+				end.Set(start.x + xDir, heightToCheck, start.z + 2f*searchDistance);
 				brevnoIsButFar = Physics.Linecast (start, end, out hit, brevno);
 				if(!brevnoIsButFar){
-					end.Set(start.x + xDir, heightToCheck, start.z - 2f*checks);
+					end.Set(start.x + xDir, heightToCheck, start.z - 2f*searchDistance);
 					brevnoIsButFar = Physics.Linecast (start, end, out hit, brevno);
 				}
 			}
@@ -927,19 +927,19 @@ public class MainCharacter : MonoBehaviour {
 	/// <summary>
 	/// Snaps the landing onto the nearest log slot. Width 3 has two slots at ±0.5. Any other width
 	/// has three slots at -1, 0 and +1. For example, a width-3 log at z = 4 with target 4.3 gives
-	/// distances 0.8 and 0.2, so the hero lands at 3.5.
+	/// distances 0.2 and 0.8, so the hero lands at 4.5.
 	/// </summary>
 	float GivePositionOnBrevno(int dlina, float whereToJump, float positionBrevnoZ){
-			float[] temp;
+			float[] distances;
 			float min;
 			if(dlina == 3){
-			temp = new float[2]{Mathf.Abs(positionBrevnoZ + 0.5f - whereToJump),Mathf.Abs(positionBrevnoZ - 0.5f - whereToJump)};
-			min = Mathf.Min(temp);
-			return min == temp[0] ? positionBrevnoZ + 0.5f : positionBrevnoZ - 0.5f;
+			distances = new float[2]{Mathf.Abs(positionBrevnoZ + 0.5f - whereToJump),Mathf.Abs(positionBrevnoZ - 0.5f - whereToJump)};
+			min = Mathf.Min(distances);
+			return min == distances[0] ? positionBrevnoZ + 0.5f : positionBrevnoZ - 0.5f;
 			}else{
-			temp = new float[3]{Mathf.Abs(positionBrevnoZ + 1f - whereToJump),Mathf.Abs(positionBrevnoZ - 1f - whereToJump),Mathf.Abs(positionBrevnoZ - whereToJump)};
-			min = Mathf.Min(temp);
-			return min == temp[0] ? positionBrevnoZ + 1f : min == temp[1] ? positionBrevnoZ - 1f : positionBrevnoZ;
+			distances = new float[3]{Mathf.Abs(positionBrevnoZ + 1f - whereToJump),Mathf.Abs(positionBrevnoZ - 1f - whereToJump),Mathf.Abs(positionBrevnoZ - whereToJump)};
+			min = Mathf.Min(distances);
+			return min == distances[0] ? positionBrevnoZ + 1f : min == distances[1] ? positionBrevnoZ - 1f : positionBrevnoZ;
 			}
 	}
 
