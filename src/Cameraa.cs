@@ -111,11 +111,9 @@ public class Cameraa : MonoBehaviour
         if ((absDifference >.7f)&& (!mainChar.touchingBrevno))
         {            
             checkIfOver = (difference > 0 ? 1 : -1) * speedToSide * Mathf.Abs(MainCharacter.deltaTimeCoeff);
-            // Skips the sideways step if it would pass maximumOffsetSide; only the upper bound is
-            // checked.
-            if (myTransform.position.z + checkIfOver.z > mainChar.maximumOffsetSide)
-            {}
-            else
+            // Takes the sideways step only if it stays within maximumOffsetSide; only the upper
+            // bound is checked.
+            if (myTransform.position.z + checkIfOver.z <= mainChar.maximumOffsetSide)
 				tempoSpeed += checkIfOver*absDifference;
         }
 		else if (mainChar.touchingBrevno)
@@ -135,7 +133,7 @@ public class Cameraa : MonoBehaviour
         soundsOn = !soundsOn;
         AudioListener.volume = (soundsOn ? 1 : 0);
 
-        soundsON.SetActive(soundsOn ? true : false);
-        soundsOFF.SetActive(soundsOn ? false : true);
+        soundsON.SetActive(soundsOn);
+        soundsOFF.SetActive(!soundsOn);
     }
 }
