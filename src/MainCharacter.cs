@@ -100,7 +100,6 @@ public class MainCharacter : MonoBehaviour {
 	
 	private Rigidbody rigidBody;
 
-	private Vector3[] path;	
 	private Transform myTransform;
 	private Vector3 tempVector3;
 	private Quaternion startQuater;
@@ -123,7 +122,6 @@ public class MainCharacter : MonoBehaviour {
 	private Vector2 touchStart;
 	private int horizontal;
 	private int vertical;
-	private int statusOfRotation;
 	private int whichEffectIsActive;
 	/// <summary>
 	/// Multiplies every swipe direction. The "reverse" flask effect sets it to -1, so a right swipe
