@@ -133,7 +133,7 @@ public class Scene
 				: type == typeof(Text) ? new GameObject(field.Name).AddComponent<Text>()
 				: type == typeof(Canvas) ? new GameObject(field.Name).AddComponent<Canvas>()
 				: type == typeof(AudioSource) ? new GameObject(field.Name).AddComponent<AudioSource>()
-				: (object)null;
+				: null;
 			if (blank != null)
 				field.SetValue(c, blank);
 		}
