@@ -367,7 +367,7 @@ public class GameTests : System.IDisposable
 		Assert.EndsWith("lang=" + code, Do("Localize." + button));
 		Assert.False(scene.localize.lang.enabled);
 		Assert.Equal(tapLabel, scene.localize.start_tap.text);
-		var labels = typeof(Localize).GetFields().Where(f => f.FieldType == typeof(Text) && f.Name != "pause_share").Select(f => ((Text)f.GetValue(scene.localize)).text);
+		var labels = typeof(Localize).GetFields().Where(f => f.FieldType == typeof(Text)).Select(f => ((Text)f.GetValue(scene.localize)).text);
 		Assert.DoesNotContain(null, labels);
 		Assert.Equal(code, PlayerPrefs.GetString("playersLang", null));
 		string[] Keys(string language) => File.ReadAllLines(Path.Combine(System.AppContext.BaseDirectory, "Languages", language + ".txt")).Select(l => l.Split('=')[0]).ToArray();
